@@ -402,7 +402,7 @@ public class PlayerController : MonoBehaviour
             // Cosine makes recovery fastest on flat ground (coefficient 1.0) and slowest on a
             // vertical wall (0.1).
             float distanceCoefficient = (1.0f + 9.0f * Mathf.Cos(slopeAngle * Mathf.Deg2Rad)) * 0.1f;
-            float staminaBalance = distanceCoefficient * distanceCoefficient * this.m_CurrentClassData.StaminaDecrementOnMove;
+            float staminaBalance = distanceCoefficient * distanceCoefficient * this.m_CurrentClassData.StaminaIncrementOnIdle;
 
             this.RemainingStageStaminaRatio = Mathf.Clamp01(this.RemainingStageStaminaRatio + staminaBalance * Time.deltaTime);
 
