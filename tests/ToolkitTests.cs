@@ -103,6 +103,24 @@ public class ToolkitTests : EngineTest
         Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(0, 100).Select(_ => integers.GetRandomValue()).Distinct().OrderBy(v => v));
     }
 
+    [Fact]
+    public void SceneAndExitComponentsStartOnce()
+    {
+        var gotoScene = new GameObject("Goto").AddComponent<Zentavio_GotoScene>();
+        EngineHost.Set(gotoScene, "m_TargetSceneName", "Nowhere");
+        Assert.False(gotoScene.TryToExecute());
+        Assert.False(gotoScene.IsStarted);
+        Assert.Contains("Can't find scene to load from Build Settings : Nowhere", Log.ToString());
+        EngineHost.Set(gotoScene, "m_TargetSceneName", "Exit");
+        Assert.True(gotoScene.TryToExecute());
+        Assert.False(gotoScene.TryToExecute());
+
+        var exit = new GameObject("Exit").AddComponent<Zentavio_ExitApplication>();
+        Assert.True(exit.TryToExecute());
+        Assert.True(EngineHost.HasQuit);
+        Assert.False(exit.TryToExecute());
+    }
+
     [Theory]
     [InlineData(Zentavio_BillboardController.Target.MainCamera, 0, 0, -10)]
     [InlineData(Zentavio_BillboardController.Target.Object, 5, 1, 2)]

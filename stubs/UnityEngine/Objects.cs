@@ -133,11 +133,7 @@ namespace UnityEngine
             EngineHost.Hierarchy(m_GameObject).SelectMany(g => g.m_Components).OfType<T>().FirstOrDefault();
     }
 
-    public class Behaviour : Component
-    {
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         /// <summary>
         /// Runs the routine at once up to its first yield.
@@ -157,7 +153,6 @@ namespace UnityEngine
 
         public Transform parent { get; private set; }
         public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
 
         public Vector3 position
         {
@@ -215,8 +210,7 @@ namespace UnityEngine
     {
         public enum Axis
         {
-            Horizontal,
-            Vertical
+            Horizontal
         }
 
         [SerializeField] private Rect m_Rect;
@@ -225,14 +219,7 @@ namespace UnityEngine
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
-            if (axis == Axis.Horizontal)
-            {
-                m_Rect.width = size;
-            }
-            else
-            {
-                m_Rect.height = size;
-            }
+            m_Rect.width = size;
         }
     }
 
@@ -254,7 +241,7 @@ namespace UnityEngine
         }
     }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         /// <summary>
         /// The first active camera, in hierarchy order.
