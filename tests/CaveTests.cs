@@ -43,6 +43,27 @@ public class CaveTests : EngineTest
     }
 
     [Fact]
+    public void AfterAClassChangeEachButtonRunsOnlyTheNewClassAction()
+    {
+        Play();
+        Key("W");
+        Player.CurrentClassData = Resources.Load<PlayerClassData>("Veteran");
+        Click("Eat");
+        Assert.Equal((true, 0), (Player.IsEating, Action(PlayerController.Action.Eat).RemainingStock));
+    }
+
+    [Fact]
+    public void AClassWithoutRopeStillWalks()
+    {
+        PlayerClassData explorer = Resources.Load<PlayerClassData>("Explorer");
+        EngineHost.Set(explorer, "m_Actions", explorer.Actions.Where(a => a.ActionToDo != PlayerController.Action.UseRope).ToArray());
+        Play();
+        Key("W");
+        EngineHost.RunSeconds(1);
+        Assert.True(Cave.TraveledDistance > 1);
+    }
+
+    [Fact]
     public void StaminaDrainsFasterOnSteepSlopesAndShowsInTheStageBars()
     {
         Play();
@@ -167,7 +188,10 @@ public class CaveTests : EngineTest
     public void RestingBanksThePointsKeepsTheStocksAndReturnsToTheMenu()
     {
         Play();
+        Key("W");
+        RunUntil(() => !Player.IsStaminaFull);
         Key("E");
+        RunUntil(() => !Player.IsEating, 4);
         Key("W");
         RunUntil(() => Player.DiscoveryPoints > 0);
         int points = Player.DiscoveryPoints;

@@ -33,16 +33,18 @@ public class MenuTests : EngineTest
         Game.IncrementDiscoveryPoints(1300);
         EngineHost.LoadScene("Menu");
         Assert.Equal("Unlock this Spelunker for 300", EngineHost.FindAll<UnityEngine.UI.Button>().First(b => b.name == "Unlock").GetComponentInChildren<TMP_Text>().text);
+        Assert.Null(EngineHost.Select("Explorers", 1));
         Click("Unlock");
         Assert.Equal("1'000", Text("Points"));
+        Assert.Equal(("Climber", "120"), (Game.CurrentPlayerClassData.ClassName, Text("Stamina")));
         Assert.Equal(new[] { "Explorer", "Climber", "Veteran [Locked]" }, Options("Explorers"));
         Assert.Equal(new[] { "Veteran" }, Options("LockedExplorers"));
         Click("Unlock");
         Assert.Empty(Options("LockedExplorers"));
         Assert.Equal(("/", "/", "/"), (Text("LockedStamina"), Text("LockedStages"), Text("LockedStaminaPerStage")));
         Assert.Equal("Unlock is disabled", EngineHost.Click("Unlock"));
-        Assert.Null(EngineHost.Select("Explorers", 1));
-        Assert.Equal("Climber", Game.CurrentPlayerClassData.ClassName);
+        Assert.Null(EngineHost.Select("Explorers", 2));
+        Assert.Equal("Veteran", Game.CurrentPlayerClassData.ClassName);
     }
 
     [Fact]

@@ -51,6 +51,11 @@ public class ToolkitTests : EngineTest
         Assert.True(Zentavio.DivMod(-7, 2, out float div, out float mod));
         Assert.Equal((-3f, -1f), (div, mod));
         Assert.Equal(3f, Zentavio.Div(-7, -2));
+        Assert.Equal(1f, Zentavio.Mod(7, -2));
+        Assert.Equal(-1f, Zentavio.Mod(-7, -2));
+        var quotient = System.Threading.Tasks.Task.Run(() => Zentavio.Div(1e9f, 1));
+        Assert.True(quotient.Wait(5000), "a large quotient hangs");
+        Assert.Equal(1e9f, quotient.Result);
         Assert.Equal(1f, Zentavio.Mod(7, 3));
         Assert.False(Zentavio.DivMod(7, 0, out div, out mod));
         Assert.True(float.IsNaN(div) && float.IsNaN(mod));

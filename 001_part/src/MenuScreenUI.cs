@@ -37,9 +37,9 @@ public class MenuScreenUI : MonoBehaviour
                     ? playerClass.Name
                     : $"{playerClass.Name} [Locked]"
             });
-        // Invoking the listener directly refreshes the stamina texts and the Play button for entry
-        // 0 even when the dropdown value is already 0 and would raise no change.
-        m_PlayerClassSelector.onValueChanged.Invoke(0);
+        // Invoking the listener directly refreshes the stamina texts and the Play button for the
+        // selected entry, whose value does not change and would raise no change.
+        m_PlayerClassSelector.onValueChanged.Invoke(m_PlayerClassSelector.value);
     }
 
     private void FillLockedPlayerClassSelector()

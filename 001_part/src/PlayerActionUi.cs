@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -7,6 +8,8 @@ using UnityEngine;
 public class PlayerActionUI : MonoBehaviour
 {
     [SerializeField] private ActionPanelUI m_ActionPanel;
+
+    private Dictionary<ActionButtonUI, ActionButtonUI.OnClickMethod> m_ClickHandlers;
 
     private void Player_OnClassDataChanged(PlayerClassData classData)
     {
@@ -22,9 +25,13 @@ public class PlayerActionUI : MonoBehaviour
 
             button.Text = actionData.ButtonText;
             button.Shortcut = actionData.Shortcut;
-            // The handler is added on every class change and never removed, so each change adds
-            // another handler to the same button.
-            button.OnClick += () => PlayerController.Instance.DoAction(action);
+            // The previous class's handler is removed first, so a click runs only the current
+            // action.
+            if (m_ClickHandlers.TryGetValue(button, out ActionButtonUI.OnClickMethod handler))
+                button.OnClick -= handler;
+            handler = () => PlayerController.Instance.DoAction(action);
+            button.OnClick += handler;
+            m_ClickHandlers[button] = handler;
         }
         // Zero-motion call that sets the initial stock and enabled state without waiting for real
         // movement.
@@ -52,7 +59,10 @@ public class PlayerActionUI : MonoBehaviour
         }
     }
 
-    private void Awake() { }
+    private void Awake()
+    {
+        m_ClickHandlers = new Dictionary<ActionButtonUI, ActionButtonUI.OnClickMethod>();
+    }
 
     private void Start()
     {

@@ -105,6 +105,7 @@ public class PlayerController : MonoBehaviour
     private SortedDictionary<char, int> m_KeyStates;
     private UsingRope m_UsingRopeData;
     private EatingData m_EatingData;
+    private IDisposable m_AnyButtonPressSubscription;
 
     public static PlayerController Instance => s_Instance;
 
@@ -302,7 +303,8 @@ public class PlayerController : MonoBehaviour
                 }
             case Action.Eat:
                 {
-                    if (!action.Use()) { return false; }
+                    // Eating at full stamina would restore nothing, so no food is spent.
+                    if (this.IsStaminaFull || !action.Use()) { return false; }
 
                     // Setting the field directly bypasses the setter, so no idle coroutine starts.
                     // A running motion loop then ends because IsEating is true.
@@ -339,7 +341,7 @@ public class PlayerController : MonoBehaviour
 
         // While on a rope, stamina is charged as if the slope were the rope action's minimum
         // slope.
-        float minSlopeAngleWithRope = m_KnownActions.FirstOrDefault(a => a.Data.ActionToDo == Action.UseRope).Data.MinSlope;
+        float minSlopeAngleWithRope = m_KnownActions.FirstOrDefault(a => a.Data.ActionToDo == Action.UseRope)?.Data.MinSlope ?? 0.0f;
 
         while (!this.IsGameOver && !this.IsEating && m_CurrentSpeed > 0.0f && CaveController.Instance != null)
         {
@@ -445,7 +447,7 @@ public class PlayerController : MonoBehaviour
         m_KeyStates = new SortedDictionary<char, int>();
         // Only single-character key names are recorded, in upper case, tagged with the frame of
         // the press.
-        InputSystem.onAnyButtonPress.Call(buttonPress =>
+        m_AnyButtonPressSubscription = InputSystem.onAnyButtonPress.Call(buttonPress =>
         {
             if (buttonPress != null)
             {
@@ -463,6 +465,7 @@ public class PlayerController : MonoBehaviour
     private void OnDestroy()
     {
         if (this == s_Instance) { s_Instance = null; }
+        if (m_AnyButtonPressSubscription != null) { m_AnyButtonPressSubscription.Dispose(); }
     }
 
     // Start is called before the first frame update

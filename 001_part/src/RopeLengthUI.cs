@@ -22,8 +22,8 @@ public class RopeLengthUI : MonoBehaviour
         {
             if (PlayerController.Instance.IsUsingRope)
             {
-                // The remaining length is rounded to whole meters. Labels are updated only on move
-                // events while a rope is in use.
+                // The remaining length is rounded to whole meters. Labels are updated on move
+                // events, and go back to their default texts once no rope is in use.
                 string ropeText = $"{PlayerController.Instance.RemainingRopeLength:0} m";
 
                 int i = 0;
@@ -32,6 +32,11 @@ public class RopeLengthUI : MonoBehaviour
                     label.text = m_DefaultTexts[i] + $" ({ropeText})";
                     i++;
                 }
+            }
+            else
+            {
+                for (int i = 0; i < m_Labels.Length; i++)
+                    m_Labels[i].text = m_DefaultTexts[i];
             }
         };
     }

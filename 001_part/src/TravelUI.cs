@@ -108,9 +108,9 @@ public class TravelUI : MonoBehaviour
     }
     private void DisplayValue(int id)
     {
-        // The format groups digits in threes with spaces, and these are then turned into
-        // apostrophes. 1234567 shows as 1'234'567, and zero still shows as "0".
-        m_ValueElements[id].text = m_CurrentValues[id].ToString("### ### ##0").TrimStart().Replace(' ', '\'');
+        // The English format groups digits in threes with commas, and these are then turned into
+        // apostrophes. 1234567 shows as 1'234'567, -1234 as -1'234, and zero still shows as "0".
+        m_ValueElements[id].text = m_CurrentValues[id].ToString("#,##0", Zentavio.EnglishCulture).Replace(',', '\'');
     }
 
     private void Player_OnMove(float traveledDistance, float traveledHeight, Vector3 caveMotion)

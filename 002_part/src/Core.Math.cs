@@ -41,11 +41,13 @@ public static partial class Zentavio
         return DivMod(a, b, out p, out q) ? q : 0;
     }
     /// <summary>
-    /// Truncating division by repeated subtraction on magnitudes, with the sign put back on both
-    /// results: DivMod(-7, 2) gives div -3, mod -1. Loop count grows with a / b.
+    /// Truncating division on magnitudes, with the sign of the product put back on div and the
+    /// sign of the dividend on mod: DivMod(-7, 2) gives div -3, mod -1, and DivMod(7, -2) gives
+    /// div -3, mod 1.
     /// </summary>
     public static bool DivMod(float a, float b, out float div, out float mod)
     {
+        float dividend = a;
         float signe = Sign(ref a, ref b);
         if (signe == 0)
         {
@@ -53,16 +55,16 @@ public static partial class Zentavio
             mod = float.NaN;
             return false;
         }
-        div = 0;
-        mod = a;
-        while(mod >= b)
-        {
-            mod -= b;
-            div += 1.0f;
-        }
+        // The remainder of the magnitudes is exact, and the quotient is the whole number of
+        // divisors left once it is taken off.
+        mod = a % b;
+        div = System.MathF.Round((a - mod) / b);
         if(signe < 0)
         {
             div = -div;
+        }
+        if(dividend < 0)
+        {
             mod = -mod;
         }
         return true;

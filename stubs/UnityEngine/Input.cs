@@ -19,9 +19,26 @@ namespace UnityEngine.InputSystem
         internal readonly List<Action<InputControl>> m_Callbacks = new List<Action<InputControl>>();
 
         /// <summary>
-        /// The callback gets each key pressed from now on, in the frame after the press.
+        /// The callback gets each key pressed from now on, in the frame after the press, until the
+        /// returned subscription is disposed.
         /// </summary>
-        public void Call(Action<InputControl> callback) => m_Callbacks.Add(callback);
+        public IDisposable Call(Action<InputControl> callback)
+        {
+            m_Callbacks.Add(callback);
+            return new Subscription(() => m_Callbacks.Remove(callback));
+        }
+
+        private sealed class Subscription : IDisposable
+        {
+            private readonly Action m_Unsubscribe;
+
+            public Subscription(Action unsubscribe)
+            {
+                m_Unsubscribe = unsubscribe;
+            }
+
+            public void Dispose() => m_Unsubscribe();
+        }
     }
 
     public static class InputSystem
