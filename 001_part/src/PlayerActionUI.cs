@@ -41,7 +41,6 @@ public class PlayerActionUI : MonoBehaviour
     private void Player_OnMove(float traveledDistance, float traveledHeight, Vector3 caveMotion)
     {
         PlayerController player = PlayerController.Instance;
-        PlayerClassData classData = player.CurrentClassData;
         float caveAngle = CaveController.Instance.CurrentSlopeAngle;
         bool playerEats = player.IsEating;
 
